@@ -89,12 +89,12 @@ public class Moving : MonoBehaviour
             {
                 if (railFollowX)
                 {
-                    railFrame = ((railFrame - (int)(Integerize(transform.position) - previousPos).x) + railSprites.Length * 10)
+                    railFrame = ((railFrame - (int)((Vector2)Integerize(transform.position) - previousPos).x) + railSprites.Length * 10)
                                 % railSprites.Length;
                 }
                 else
                 {
-                    railFrame = ((railFrame - (int)(Integerize(transform.position) - previousPos).y) + railSprites.Length * 10)
+                    railFrame = ((railFrame - (int)((Vector2)Integerize(transform.position) - previousPos).y) + railSprites.Length * 10)
                                 % railSprites.Length;
                 }
 
