@@ -63,7 +63,7 @@ public static class GameScene
         ps.selectionMusic = Sound(Make("SelectionMusic", selection.transform), null);
         ps.selectionMusic.loop = true;
         ps.selectionMusic.outputAudioMixerGroup = musicGroup;
-        ps.selectionMusicClips = new[] { Clip("SelectionSongA", 20), Clip("SelectionSongB", 20) };
+        ps.selectionMusicClips = new[] { Clip("SelectionSongA", 6), Clip("SelectionSongB", 6) };
         ps.selectionMusicOrder = new[] { 0, 1 };
         ps.changeSelectionSound = Sound(Make("ChangeSelectionSound", selection.transform), null);
         ps.changeSelectionClips = new[] { Clip("ChangeA"), Clip("ChangeB") };
@@ -117,7 +117,7 @@ public static class GameScene
             GameObject rig = Make("Rig" + names[i], mainCamera.transform);
             sp.platformCameras[i] = Make("Camera" + names[i], rig.transform).AddComponent<Camera>();
         }
-        sp.minOrthos = new[] { 300, 300, 400, 360, 360, 480, 540 };
+        sp.minOrthos = new[] { 300, 300, 420, 360, 360, 480, 400 };
 
         // the pause menu and the counters
         GameObject gui = Make("GUI", container.transform, 20000, 0);

@@ -20,7 +20,15 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        float level = 1f;
+
+        // held between 0 and 1
+        public float volume
+        {
+            get { return level; }
+            set { level = Mathf.Clamp01(value); }
+        }
+
         public float pitch { get; set; } = 1f;
         public float time { get; set; }
         public bool loop { get; set; }
