@@ -206,6 +206,7 @@ public static class GameScene
         pot.seedsForCoin = new[] { 0, 1 };
         pot.showCoinSound = Clip("ShowCoin");
         GameObject spikes = Make("Spikes", screen1, 60, -60);
+        spikes.tag = "Enemy";
         spikes.AddComponent<SpriteRenderer>().sprite = Art("Spikes");
         Box(spikes, 16, 4, true);
         spikes.AddComponent<Damager>().deathDirection = Player.DeathDirection.Up;
