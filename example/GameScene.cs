@@ -130,9 +130,9 @@ public static class GameScene
         gm.buttonPressSound = Clip("ButtonPress");
         GameObject hud = MakeUI("Hud", gui.transform);
         hud.AddComponent<Canvas>();
-        gm.bulletsCounter = Label("BulletsCounter", hud.transform, "");
-        gm.gemsCounter = Label("GemsCounter", hud.transform, "");
-        gm.coinsCounter = Label("CoinsCounter", hud.transform, "");
+        gm.bulletsCounter = Label("BulletsCounter", hud.transform, "0/0");
+        gm.gemsCounter = Label("GemsCounter", hud.transform, "0/0");
+        gm.coinsCounter = Label("CoinsCounter", hud.transform, "0/0");
         Image fog1 = MakeUI("Fog1", hud.transform, 200, 100).AddComponent<Image>();
         Image fog2 = MakeUI("Fog2", hud.transform, 224, 100).AddComponent<Image>();
         GameObject shortcut = MakeUI("Shortcut", hud.transform, 212, 100);
