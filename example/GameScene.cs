@@ -163,12 +163,14 @@ public static class GameScene
         Make("GameProgress", container.transform).AddComponent<GameProgress>();
 
         GameObject music = Make("Music", container.transform);
-        Sound(music, null).outputAudioMixerGroup = musicGroup;
+        AudioSource musicSource = Sound(music, null);
+        musicSource.outputAudioMixerGroup = musicGroup;
+        musicSource.loop = true;
         MusicManager mm = music.AddComponent<MusicManager>();
         mm.songs = new[]
         {
-            Song("SongA", 60, MusicManager.MusicTag.Start, MusicManager.MusicTag.Normal, MusicManager.MusicTag.Variation, MusicManager.MusicTag.Spikes),
-            Song("SongB", 40, MusicManager.MusicTag.Start, MusicManager.MusicTag.Normal, MusicManager.MusicTag.Variation, MusicManager.MusicTag.Platforms)
+            Song("SongA", 24, MusicManager.MusicTag.Start, MusicManager.MusicTag.Normal, MusicManager.MusicTag.Variation, MusicManager.MusicTag.Spikes),
+            Song("SongB", 16, MusicManager.MusicTag.Start, MusicManager.MusicTag.Normal, MusicManager.MusicTag.Variation, MusicManager.MusicTag.Platforms)
         };
 
         // prefabs
@@ -385,7 +387,7 @@ public static class GameScene
         MusicManager.Song song = new MusicManager.Song { length = length, loops = new MusicManager.Loop[tags.Length] };
         for (int i = 0; i < tags.Length; i++)
         {
-            song.loops[i] = new MusicManager.Loop { tag = tags[i], clip = Clip(name + tags[i], 8) };
+            song.loops[i] = new MusicManager.Loop { tag = tags[i], clip = Clip(name + tags[i], 4) };
             song.loops[i].loopRepeats = tags[i] == MusicManager.MusicTag.Normal ? 2 : 1;
         }
         return song;
