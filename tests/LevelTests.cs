@@ -159,19 +159,32 @@ public class LevelTests : Play
         Assert.Contains("Music plays " + next + "Start", Printed());
     }
 
-    [Fact]
-    public void ARepeatedTagFallsBackToNormalAndAMissingTagPlaysNormal()
+    // song A has the tag Spikes and lacks Platforms, song B the other way round
+    string StartMusicWithTag(bool songHasTag)
     {
         Start(platform: 0);
         Run("wait 0.1");
-        MusicManager.Instance.currentTags = new[] { MusicManager.MusicTag.Spikes };
-        AudioSource[] sources = Find("Music").GetComponents<AudioSource>();
-        string song = sources[0].clip.name.Replace("Start", "");
+        string song = Get<AudioSource>("Music").clip.name.Replace("Start", "");
+        bool spikes = (song == "SongA") == songHasTag;
+        MusicManager.Instance.currentTags = new[] { spikes ? MusicManager.MusicTag.Spikes : MusicManager.MusicTag.Platforms };
         Run("wait 12.1");
-        Assert.Equal(song == "SongA" ? "SongASpikes" : "SongBNormal", sources[0].clip.name);
+        return song;
+    }
+
+    [Fact]
+    public void ARepeatedTagFallsBackToNormalAndAMissingTagPlaysNormal()
+    {
+        string song = StartMusicWithTag(true);
+        AudioSource[] sources = Find("Music").GetComponents<AudioSource>();
+        Assert.Equal(song + (song == "SongA" ? "Spikes" : "Platforms"), sources[0].clip.name);
         Run("wait 4");
         Assert.Equal(song + "Normal", sources[1].clip.name);
         Assert.Equal(1f, sources[1].volume);
+
+        song = StartMusicWithTag(false);
+        sources = Find("Music").GetComponents<AudioSource>();
+        Assert.Equal(song + "Normal", sources[0].clip.name);
+        Assert.Equal(1f, sources[0].volume);
     }
 
     [Fact]

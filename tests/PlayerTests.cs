@@ -15,7 +15,7 @@ public class PlayerTests : Play
         Assert.True(Get<Animator>("Player").GetBool("Moving"));
 
         Printed();
-        Run("tap Jump");
+        Run("tap Jump", "wait 0.05");
         Assert.True(body.velocity.y >= 1000f);
         Assert.Contains("Player plays Jump", Printed());
 
@@ -33,10 +33,10 @@ public class PlayerTests : Play
     public void JumpWorksJustAfterLeavingTheGroundAndHeldJumpLifts()
     {
         Start(platform: 0);
-        Run("wait 0.1", "place Player -100 0", "tap Jump");
+        Run("wait 0.1", "place Player -100 0", "tap Jump", "wait 0.05");
         Rigidbody2D body = Get<Rigidbody2D>("Player");
         Assert.True(body.velocity.y >= 1000f);
-        Run("wait 0.2", "tap Jump");
+        Run("wait 0.2", "tap Jump", "wait 0.05");
         Assert.True(body.velocity.y < 1010f);
         float before = body.velocity.y;
         Run("press Jump", "wait 0.5", "release Jump");
