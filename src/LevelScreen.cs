@@ -60,7 +60,8 @@ public class LevelScreen : MonoBehaviour {
 			moving.OnLevelScreenEnter();
 		}
 
-		GUIManager.Instance.playerIcon.rectTransform.position = minimapCellFog.GetComponent<Image>().rectTransform.position + playerIconOffset;
+		if(minimapCellFog != null)
+			GUIManager.Instance.playerIcon.rectTransform.position = minimapCellFog.GetComponent<Image>().rectTransform.position + playerIconOffset;
 
 		//The music picks its next loops from this screen's tags
 		MusicManager.Instance.currentTags = musicTags;

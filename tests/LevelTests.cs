@@ -33,6 +33,19 @@ public class LevelTests : Play
     }
 
     [Fact]
+    public void AScreenWithoutAMinimapCellStillSetsItsMusicTags()
+    {
+        Start(platform: 0);
+        Run("wait 0.1");
+        Get<LevelScreen>("Screen2").minimapCellFog = null;
+        Vector3 icon = Find("PlayerIcon").transform.position;
+        Run("place Player 130 -56", "wait 1.65");
+        Assert.True(Get<LevelScreen>("Screen2").visited);
+        Assert.Equal(icon, Find("PlayerIcon").transform.position);
+        Assert.Equal(new[] { MusicManager.MusicTag.Spikes, MusicManager.MusicTag.Platforms }, MusicManager.Instance.currentTags);
+    }
+
+    [Fact]
     public void TransitionNeedsBothFollowPointsAcrossAndWaitsForTheMenu()
     {
         Start(platform: 0);
