@@ -35,6 +35,7 @@ public class Player : MonoBehaviour
         isDying = true;
         GetComponent<Collider2D>().enabled = false;
         GetComponent<Animator>().SetTrigger("Die");
+        float previousVelocityY = GetComponent<Rigidbody2D>().velocity.y;
         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         GetComponent<SpriteRenderer>().sortingOrder = 7;
         GetComponent<AudioSource>().PlayOneShot(deathSound);
@@ -64,7 +65,7 @@ public class Player : MonoBehaviour
         }
         else
         {
-            vert = GetComponent<Rigidbody2D>().velocity.y <= 0.1f ? 1 : -1;
+            vert = previousVelocityY <= 0.1f ? 1 : -1;
         }
 
         GetComponent<Rigidbody2D>().AddForce(new Vector2(dieForce.x * horiz, dieForce.y * vert), ForceMode2D.Impulse);

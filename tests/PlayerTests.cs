@@ -107,7 +107,7 @@ public class PlayerTests : Play
         Run("touch Enemy Player");
         Assert.Equal(new Vector2(50, 100), body.velocity);
         player.Die(Player.DeathDirection.Right);
-        Assert.Equal(new Vector2(-50, 100), body.velocity);
+        Assert.Equal(new Vector2(-50, -100), body.velocity);
         Get<PlayerControl>("Player").facingRight = false;
         player.Die(Player.DeathDirection.Down);
         Assert.Equal(new Vector2(-50, 100), body.velocity);
