@@ -20,14 +20,15 @@ public class TutorialTrigger : MonoBehaviour
         {
             if (linkedObject != null)
             {
-                if (reactivate && !linkedObject.activeSelf)
+                bool wasInactive = !linkedObject.activeSelf;
+                if (reactivate && wasInactive)
                 {
                     if (linkedObject.GetComponent<Bullets>() != null)
                         linkedObject.GetComponent<Bullets>().Respawn();
                     else
                         linkedObject.SetActive(true);
                 }
-                if (blink && !linkedObject.activeSelf)
+                if (blink && wasInactive)
                     StartCoroutine(Blink());
             }
         }
