@@ -101,13 +101,13 @@ public class PressurePlate : MonoBehaviour
             target.transform.position = newPos;
         }
 
-        float playerVolume = wallMoveSoundSource.volume;
-        wallMoveSoundSource.volume = playerVolume / 1.5f;
+        float originalVolume = wallMoveSoundSource.volume;
+        wallMoveSoundSource.volume = originalVolume / 1.5f;
         yield return new WaitForSeconds(0.15f);
-        wallMoveSoundSource.volume = playerVolume / 3f;
+        wallMoveSoundSource.volume = originalVolume / 3f;
         yield return new WaitForSeconds(0.15f);
 
         wallMoveSoundSource.Stop();
-        wallMoveSoundSource.volume = playerVolume;
+        wallMoveSoundSource.volume = originalVolume;
     }
 }
