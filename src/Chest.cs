@@ -1,5 +1,5 @@
 /*
- * Chest whose content depends on the level seed. If GameProgress.randomizeSeed appears in
+ * Chest whose content depends on the level seed. If GameProgress.randomSeed appears in
  * seedsForGem it releases a gem, otherwise a coin. It registers with GameProgress on start, and
  * Container's collect sequence later calls back here so the chest can report itself collected and
  * adjust the spawned coin.
@@ -23,7 +23,7 @@ public class Chest : Container {
     holdsGem = false;
     foreach (int value in seedsForGem)
     {
-      if (value == GameProgress.randomizeSeed)
+      if (value == GameProgress.randomSeed)
       {
         holdsGem = true;
         break;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class GameProgress : MonoBehaviour {
 
-	public static int randomizeSeed;
+	public static int randomSeed;
 
 	public int bulletClip = 2;
     public int totalCoins = 0;
@@ -70,8 +70,8 @@ public class GameProgress : MonoBehaviour {
         pots = new List<Pot>();
 		breakables = new List<Destructible>();
 
-		randomizeSeed = Random.Range(0,4);
-		Debug.Log ("This game's random seed is: " + randomizeSeed);
+		randomSeed = Random.Range(0,4);
+		Debug.Log ("This game's random seed is: " + randomSeed);
         totalCoins = 0;
         totalGems = 0;
 	}

@@ -24,7 +24,7 @@ public class Pot : Container
     holdsCoin = false;
     foreach (int value in seedsForCoin)
     {
-      if (value == GameProgress.randomizeSeed)
+      if (value == GameProgress.randomSeed)
       {
         holdsCoin = true;
         break;

@@ -9,7 +9,7 @@ public class PickupTests : Play
     void StartWithSeed(int seed)
     {
         Start(platform: 0);
-        GameProgress.randomizeSeed = seed;
+        GameProgress.randomSeed = seed;
         Run("wait 0.1");
     }
 
