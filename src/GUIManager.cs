@@ -79,7 +79,7 @@ public class GUIManager : MonoBehaviour
   protected float lastButtonChangeTime;        // last time that the GUI button was changed
 
   /// <summary>
-  /// Levels count 0 to 5. The starting 5 and 4 match the PlayerPrefs defaults read in Start.
+  /// Levels count 0 to 5. The starting 5 and 4 are the defaults that Start keeps when none are saved.
   /// </summary>
   protected int maxVolume = 5;                 // maximum GUI volume level
   protected int soundVolume = 5;               // GUI sound volume setting
@@ -111,8 +111,8 @@ public class GUIManager : MonoBehaviour
 
     // Restores saved levels without a click sound. These calls also write them back and update the
     // button labels.
-    ChangeSoundVolume(PlayerPrefs.GetInt("SoundVol", 5), false);
-    ChangeMusicVolume(PlayerPrefs.GetInt("MusicVol", 4), false);
+    ChangeSoundVolume(PlayerPrefs.GetInt("SoundVol", soundVolume), false);
+    ChangeMusicVolume(PlayerPrefs.GetInt("MusicVol", musicVolume), false);
   }
 
 
@@ -259,7 +259,7 @@ public class GUIManager : MonoBehaviour
     soundVolume = Mathf.Clamp(newVolume, 0, maxVolume);
     // Each step below 5 lowers the exposed mixer parameter by 5 dB: 5 gives 0 dB, 3 gives -10 dB,
     // 1 gives -20 dB. 0 jumps to -80 dB.
-    audioMixer.SetFloat("SoundVol", (soundVolume == 0) ? -80f : (-5f * (5 - soundVolume)));
+    audioMixer.SetFloat("SoundVol", (soundVolume == 0) ? -80f : (-5f * (maxVolume - soundVolume)));
     PlayerPrefs.SetInt("SoundVol", soundVolume);
     soundBtn.text.GetComponent<Text>().text = "Sound: " + soundVolume + "/" + maxVolume;
     // Zeroing the change time allows only one step per buttonChangeDelay while the stick is held
@@ -277,7 +277,7 @@ public class GUIManager : MonoBehaviour
   {
     musicVolume = Mathf.Clamp(newVolume, 0, maxVolume);
     // Same mapping as sound: 4 gives -5 dB and 0 gives -80 dB.
-    audioMixer.SetFloat("MusicVol", (musicVolume == 0) ? -80f : (-5f * (5 - musicVolume)));
+    audioMixer.SetFloat("MusicVol", (musicVolume == 0) ? -80f : (-5f * (maxVolume - musicVolume)));
     PlayerPrefs.SetInt("MusicVol", musicVolume);
     musicBtn.text.GetComponent<Text>().text = "Music: " + musicVolume + "/" + maxVolume;
     lastButtonChangeTime = 0f;
