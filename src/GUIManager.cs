@@ -189,7 +189,7 @@ public class GUIManager : MonoBehaviour
             Input.ResetInputAxes();  // needs to reset axes else will repeatedly call new selected buttons
             // ChangeSelectedButton zeroes lastButtonChangeTime, so the next move waits a full
             // buttonChangeDelay.
-            ChangeSelectedButton(selectedButton.navigation.selectOnUp.gameObject.GetComponent<CustomButton>());
+            ChangeSelectedButton(selectedButton.navigation.selectOnUp);
           }
         }
 
@@ -198,7 +198,7 @@ public class GUIManager : MonoBehaviour
           if (selectedButton.navigation.selectOnDown != null)
           {
             Input.ResetInputAxes();
-            ChangeSelectedButton(selectedButton.navigation.selectOnDown.gameObject.GetComponent<CustomButton>());
+            ChangeSelectedButton(selectedButton.navigation.selectOnDown);
           }
         }
 
