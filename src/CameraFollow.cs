@@ -52,9 +52,9 @@ public class CameraFollow : MonoBehaviour
 
     private void TrackPlayer()
     {
-        targetFrontX = NegativeFloatDiv(playerFollowFront.transform.position.x + screenX / 2, screenX) * screenX;
-        targetY = NegativeFloatDiv(playerFollowFront.transform.position.y + screenY / 2, screenY) * screenY;
-        targetBackX = NegativeFloatDiv(playerFollowBack.transform.position.x + screenX / 2, screenX) * screenX;
+        targetFrontX = NegativeFloatDiv(playerFollowFront.position.x + screenX / 2, screenX) * screenX;
+        targetY = NegativeFloatDiv(playerFollowFront.position.y + screenY / 2, screenY) * screenY;
+        targetBackX = NegativeFloatDiv(playerFollowBack.position.x + screenX / 2, screenX) * screenX;
 
         if (Mathf.Abs(targetFrontX - transform.position.x) > 0.1f && Mathf.Abs(targetBackX - transform.position.x) > 0.1f || Mathf.Abs(targetY - transform.position.y) > 0.1f)
         {
