@@ -77,15 +77,15 @@ public class GameProgress : MonoBehaviour {
 	}
 
    protected void UpdateCoinsCounter() {
-		GUIManager.Instance.coinsCounter.text = string.Empty + coinsCollected + "/" + totalCoins;
+		GUIManager.Instance.coinsCounter.text = coinsCollected + "/" + totalCoins;
 	}
 
 	protected void UpdateGemsCounter() {
-		GUIManager.Instance.gemsCounter.text = string.Empty + gemsCollected + "/" + totalGems;
+		GUIManager.Instance.gemsCounter.text = gemsCollected + "/" + totalGems;
 	}
 
 	protected void UpdateBulletsCounter() {
-		GUIManager.Instance.bulletsCounter.text = string.Empty + bullets + "/" + bulletClip;
+		GUIManager.Instance.bulletsCounter.text = bullets + "/" + bulletClip;
 	}
 	
 	public void CollectCoin(Coin coin) {
