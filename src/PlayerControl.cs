@@ -198,7 +198,7 @@ public class PlayerControl : MonoBehaviour
 			lastWalkTime += Time.deltaTime;
 			if (walking && lastWalkTime >= walkSoundDelay)
 			{
-				int pitch = UnityEngine.Random.Range(-1, 5);
+				int pitch = Random.Range(-1, 5);
 				if (pitch == -1)
 					walkSoundSource.pitch = 0.5f;
 				else if (pitch == 0)
